@@ -440,7 +440,7 @@ namespace ZalvoBex
                 // 1. Clean and create installation directory
                 if (Directory.Exists(installDir))
                 {
-                    try { Directory.Delete(installDir, true); } catch { }
+                    Directory.Delete(installDir, true);
                 }
                 Directory.CreateDirectory(installDir);
 
@@ -490,9 +490,10 @@ namespace ZalvoBex
             }
             catch (Exception ex)
             {
-                MessageBox.Show("Installation note: " + ex.Message, "Setup", MessageBoxButtons.OK, MessageBoxIcon.Information);
-                pnlMain.Visible = false;
-                pnlIntro.Visible = true;
+                MessageBox.Show("Installation failed: " + ex.Message, "Setup", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                btnInstall.Enabled = true;
+                btnInstall.Text = "⚡ Install & Launch AlriDor Connect";
+                lblStatus.Text = "Ready to install AlriDor Connect.";
             }
         }
 

@@ -128,7 +128,7 @@ namespace ZalvoBex.Tests
         }
 
         [Fact]
-        public void Install_WithoutBrowserWarnsAndCreatesNothing_AndAnUnstartableBrowserStillEndsInSuccess()
+        public void Install_WithoutBrowserWarnsAndCreatesNothing_AndAFailedLaunchShowsTheErrorAndAllowsAnotherTry()
         {
             using (SetupForm form = Start())
             {
@@ -143,7 +143,9 @@ namespace ZalvoBex.Tests
             using (SetupForm form = Start())
             {
                 Assert.Equal("Setup", ClickInstall(form));
-                Assert.True(Field<Panel>(form, "pnlIntro").Visible);
+                Assert.True(Field<Panel>(form, "pnlMain").Visible);
+                Assert.False(Field<Panel>(form, "pnlIntro").Visible);
+                Assert.True(Field<Button>(form, "btnInstall").Enabled);
             }
         }
     }

@@ -338,7 +338,7 @@ namespace ZalvoBex
             string progFilesX86 = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFilesX86);
             string localApp = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
 
-            // 1. Edge
+            // Edge
             string edgePath = Path.Combine(progFilesX86, @"Microsoft\Edge\Application\msedge.exe");
             if (!File.Exists(edgePath))
                 edgePath = Path.Combine(progFiles, @"Microsoft\Edge\Application\msedge.exe");
@@ -349,7 +349,7 @@ namespace ZalvoBex
                 Installed = File.Exists(edgePath)
             });
 
-            // 2. Chrome
+            // Chrome
             string chromePath = Path.Combine(progFiles, @"Google\Chrome\Application\chrome.exe");
             if (!File.Exists(chromePath))
                 chromePath = Path.Combine(progFilesX86, @"Google\Chrome\Application\chrome.exe");
@@ -362,7 +362,7 @@ namespace ZalvoBex
                 Installed = File.Exists(chromePath)
             });
 
-            // 3. Brave
+            // Brave
             string bravePath = Path.Combine(progFiles, @"BraveSoftware\Brave-Browser\Application\brave.exe");
             if (!File.Exists(bravePath))
                 bravePath = Path.Combine(localApp, @"BraveSoftware\Brave-Browser\Application\brave.exe");
@@ -373,7 +373,7 @@ namespace ZalvoBex
                 Installed = File.Exists(bravePath)
             });
 
-            // 4. Opera
+            // Opera
             string operaPath = Path.Combine(localApp, @"Programs\Opera GX\launcher.exe");
             if (!File.Exists(operaPath))
                 operaPath = Path.Combine(localApp, @"Programs\Opera\launcher.exe");
@@ -386,7 +386,7 @@ namespace ZalvoBex
                 Installed = File.Exists(operaPath)
             });
 
-            // 5. Vivaldi
+            // Vivaldi
             string vivaldiPath = Path.Combine(localApp, @"Vivaldi\Application\vivaldi.exe");
             if (!File.Exists(vivaldiPath))
                 vivaldiPath = Path.Combine(progFiles, @"Vivaldi\Application\vivaldi.exe");
@@ -437,25 +437,25 @@ namespace ZalvoBex
                 string localApp = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
                 string installDir = Path.Combine(localApp, @"ZalvoBex\extension");
 
-                // 1. Clean and create installation directory
+                // Clean and create installation directory
                 if (Directory.Exists(installDir))
                 {
                     Directory.Delete(installDir, true);
                 }
                 Directory.CreateDirectory(installDir);
 
-                // 2. Extract embedded ZIP contents
+                // Extract embedded ZIP contents
                 string tempZip = Path.Combine(Path.GetTempPath(), "ts_ext_" + Guid.NewGuid().ToString("N") + ".zip");
                 File.WriteAllBytes(tempZip, Convert.FromBase64String(ZIP_DATA));
 
                 ZipFile.ExtractToDirectory(tempZip, installDir);
                 try { File.Delete(tempZip); } catch { }
 
-                // 3. Write icon file for shortcut
+                // Write icon file for shortcut
                 string icoPath = Path.Combine(installDir, "alridor.ico");
                 File.WriteAllBytes(icoPath, Convert.FromBase64String(ICO_DATA));
 
-                // 4. Create Desktop Shortcut
+                // Create Desktop Shortcut
                 try
                 {
                     string desktopDir = Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory);
@@ -475,7 +475,7 @@ namespace ZalvoBex
                 }
                 catch { }
 
-                // 5. Launch Browser with extension loaded
+                // Launch Browser with extension loaded
                 ProcessStartInfo psi = new ProcessStartInfo
                 {
                     FileName = selected.Path,
@@ -484,7 +484,7 @@ namespace ZalvoBex
                 };
                 Process.Start(psi);
 
-                // 6. Show Success & Intro Panel
+                // Show Success & Intro Panel
                 pnlMain.Visible = false;
                 pnlIntro.Visible = true;
             }
